@@ -39,11 +39,14 @@ public static class Scenes
         "TreasureChest", "ExitSign", "Exit", "Player",
     };
 
-    public static void Register()
+    /// <summary>Registers the scenes by build index and loads scene 0, as the build settings do.</summary>
+    public static void Start()
     {
         SceneManager.scenes.Clear();
         SceneManager.scenes.Add(Menu);
         SceneManager.scenes.Add(Game);
+        SceneManager.LoadScene(0);
+        Frames(2);
     }
 
     static GameObject Make(string name, Vector3 position, Transform parent = null, string tag = "Untagged", int layer = 0)
@@ -143,7 +146,9 @@ public static class Scenes
             return prefabs[name] = tile;
         }
         Tile("Ground", "Ground", false, GroundLayer);
-        Tile("Ladder", "Ladder", true);
+        // A thin rung at the tile's centre: the player, shorter than the gap between rungs, leaves one
+        // before it meets the next, so Ladder's exit does not follow the next rung's entry.
+        Tile("Ladder", "Ladder", true).GetComponent<BoxCollider2D>().size = new Vector2(1, 0.15f);
         Tile("Spikes", "Spikes", false);
         Tile("Lava", "Lava", false);
         Tile("Coin", "Coin", true, 0, 0.5f);
@@ -216,16 +221,16 @@ public static class Scenes
         Animator deathScreen = Add<Animator>(Panel("DeathScreen", canvas)), chestPanel = Add<Animator>(Panel("ChestPanel", canvas));
         Add<MoveToPlayer>(Make("PlayerLight", PlayerStart));
 
-        GameObject risingLava = Make("RisingLava", new Vector3(0, -55, 0), null, "Lava");
+        GameObject risingLava = Make("RisingLava", new Vector3(0, -60, 0), null, "Lava");
         risingLava.transform.localScale = new Vector3(18, 10, 1);
         Box(risingLava, true);
         Add<Renderer>(risingLava);
-        Add<ConstantMove>(risingLava, m => { m.direction = new Vector2(0, 1); m.speed = 1; });
+        Add<ConstantMove>(risingLava, m => { m.direction = new Vector2(0, 1); m.speed = 0.5f; });
         risingLava.SetActive(false);
 
         GameObject player = Make("Player", PlayerStart, null, "Player");
         Add<Rigidbody2D>(player, r => r.freezeRotation = true);
-        Box(player, false, 0.8f, 1);
+        Box(player, false, 0.8f, 0.8f);
         Add<Renderer>(player);
         Animator animator = Add<Animator>(player);
         Add<PlayerMovement>(player, m => { m.speed = 0.08f; m.jumpStrenght = 6; m.attakCooldown = 0.5f; m.enemiesMask = 1 << EnemyLayer; });
@@ -234,7 +239,7 @@ public static class Scenes
 
         GameObject foot = Make("Foot", PlayerStart);
         Add<Rigidbody2D>(foot, r => r.isKinematic = true);
-        Add<BoxCollider2D>(foot, c => { c.isTrigger = true; c.size = new Vector2(0.7f, 0.1f); c.offset = new Vector2(0, -0.5f); });
+        Add<BoxCollider2D>(foot, c => { c.isTrigger = true; c.size = new Vector2(0.7f, 0.1f); c.offset = new Vector2(0, -0.4f); });
         Add<Foot>(foot, f => { f.player = player; f.animator = animator; });
         Add<MoveToObject>(foot, m => m.obj = player.transform);
 
@@ -359,7 +364,7 @@ public static class Scenes
             {
                 for (int column = 0; column < 18; column++)
                 {
-                    float x = view.x - 8.5f + column, y = view.y + 4.5f - row;
+                    float x = MathF.Round(view.x) - 8.5f + column, y = MathF.Round(view.y) + 4.5f - row;
                     if (Math.Abs(x - p.x) < Math.Abs(s.x) / 2 && Math.Abs(y - p.y) < Math.Abs(s.y) / 2) grid[row, column] = Drawn[kind];
                 }
             }

@@ -181,13 +181,13 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach ((Collider2D a, Collider2D b) in now)
-            {
-                Send(a, b, contacts.Contains((a, b)) ? "Stay" : "Enter");
-            }
             foreach ((Collider2D a, Collider2D b) in contacts.Where(p => !now.Contains(p)))
             {
                 Send(a, b, "Exit");
+            }
+            foreach ((Collider2D a, Collider2D b) in now)
+            {
+                Send(a, b, contacts.Contains((a, b)) ? "Stay" : "Enter");
             }
             contacts = now;
         }

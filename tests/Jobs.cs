@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using StbImageWriteSharp;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>One test a job, through the scenes of example/, driven by typed commands and a level PNG
+/// the test draws; then the rules the jobs rest on.</summary>
+public class Jobs
+{
+    /// <summary>Level characters, in the order of Scenes.Palette; x is a colour one step off red.</summary>
+    const string Symbols = "#H^~o|WBT><F_?";
+
+    static string Do(params string[] commands)
+    {
+        var output = new StringWriter();
+        Console.SetOut(output);
+        Console.SetIn(new StringReader(string.Join("\n", commands)));
+        string line;
+        while (!Engine.quit && (line = Console.ReadLine()) != null)
+        {
+            Scenes.Command(line);
+        }
+        return output.ToString();
+    }
+
+    /// <summary>Starts the program as example/Program.cs does and runs the commands.</summary>
+    static string Run(params string[] commands)
+    {
+        Engine.quit = false;
+        Console.SetOut(TextWriter.Null);
+        Scenes.Start();
+        return Do(commands);
+    }
+
+    /// <summary>Clicks Play, types the screen, loads the level drawn in rows (top row first), then runs the commands.</summary>
+    static string Play(string screen, string[] rows, params string[] commands) =>
+        Run(["click Play", "type " + screen, "click Load", Png(rows), "wait 2", .. commands]);
+
+    static string Png(string[] rows)
+    {
+        int width = rows.Max(r => r.Length), height = rows.Length;
+        var data = new byte[width * height * 4];
+        for (int i = 0; i < width * height; i++)
+        {
+            char c = i % width < rows[i / width].Length ? rows[i / width][i % width] : '.';
+            int k = Symbols.IndexOf(c);
+            if (k < 0 && c != 'x') continue;
+            var (r, g, b, _) = k < 0 ? (254, 0, 0, "") : Scenes.Palette[k];
+            (data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]) = ((byte)r, (byte)g, (byte)b, 255);
+        }
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+        using FileStream file = File.Create(path);
+        new ImageWriter().WritePng(data, width, height, ColorComponents.RedGreenBlueAlpha, file);
+        return path;
+    }
+
+    /// <summary>One screen with walls round it; the lines given end on the player's row, above the floor.</summary>
+    static string[] Room(params string[] lines) =>
+        ["##################", .. Enumerable.Repeat("#................#", 8 - lines.Length), .. lines, "##################"];
+
+    [Fact]
+    public void MenuShowsTheResultAndItsButtonsWork()
+    {
+        PlayerPrefs.SetInt("isSuccess", 2);
+        Assert.Equal("ui: Success Fullscreen(off) Volume(0)", Ui(Run("look")));
+        Assert.Equal(0, PlayerPrefs.GetInt("isSuccess"));
+        Assert.StartsWith("ui: Main ", Ui(Run("look")));
+        PlayerPrefs.SetInt("isSuccess", 1);
+        string output = Run("look", "click Fullscreen", "volume -20", "look", "click Play");
+        Assert.StartsWith("ui: NoSuccess Fullscreen(off)", output.Split('\n').First(l => l.StartsWith("ui:")));
+        Assert.Contains("ui: NoSuccess Fullscreen(on) Volume(-20)", output);
+        Assert.True(Screen.fullScreen);
+        Assert.Equal(2, Count(output, "sound button"));
+        Assert.Contains("scene 1", output);
+        Assert.True(Object.FindObjectsOfType<AudioManager>()[0].mixer.GetFloat("volume", out float volume) && volume == -20);
+
+        output = Run("click Exit", "click Play");
+        Assert.True(Engine.quit);
+        Assert.DoesNotContain("scene 1", output);
+    }
+
+    [Fact]
+    public void SoundsPlayByTheirExactNameAndQuitResetsIsSuccess()
+    {
+        Run();
+        string[] names = "arrow_shot attak button coin enemy_kill explosion fire hurt jump smb3_final_boss toiletpaper_throw treasurechest_open you_died".Split(' ');
+        var output = new StringWriter();
+        Console.SetOut(output);
+        foreach (string name in names.Append("Jump").Append("unknown"))
+        {
+            Camera.main.GetComponent<AudioManager>().PlaySound(name);
+        }
+        Assert.Equal(names.Select(n => "sound " + n), output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries));
+
+        Play("1", Room());
+        Assert.Equal(1, PlayerPrefs.GetInt("isSuccess"));
+        Do("click Exit");
+        Assert.True(Engine.quit);
+        Assert.Equal(0, PlayerPrefs.GetInt("isSuccess"));
+    }
+
+    [Fact]
+    public void LevelLoadsByExactColourToTheTypedScreen()
+    {
+        string[] rows = [".................o", .. Enumerable.Repeat("", 18), "#x"];
+        Run("click Play");
+        LevelGenerator generator = Object.FindObjectsOfType<LevelGenerator>()[0];
+        generator.colorMappings = [.. generator.colorMappings, generator.colorMappings[0]];
+        string output = Do("type 2", "click Load", Png(rows), "wait 2");
+        Assert.Contains("Open a png File [png files (*.png) | *.png]", output);
+        var tiles = Engine.Objects().Where(g => g.transform.parent?.name == "Tiles").Select(g => (g.name, g.transform.position)).ToList();
+        Assert.Equal([("Coin(Clone)", new Vector3(8.5f, 4.5f, 0)), ("Ground(Clone)", new Vector3(-8.5f, -14.5f, 0)), ("Ground(Clone)", new Vector3(-8.5f, -14.5f, 0))], tiles.OrderBy(t => t.name));
+        Assert.True(Player.activeSelf);
+        Assert.Empty(Object.FindObjectsOfType<LevelGenerator>());
+
+        output = Play("x", Room());
+        Assert.Contains("error: FormatException", output);
+        Assert.Null(Player);
+    }
+
+    [Fact]
+    public void SetupPlacesFifteenTorchesOnFreeTileCentresApart()
+    {
+        Play("5", [.. Enumerable.Repeat("", 25), .. Enumerable.Repeat("##################", 25)], "wait 300");
+        Assert.Equal(1, PlayerPrefs.GetInt("isSuccess"));
+        Vector2[] torches = GameObject.FindGameObjectsWithTag("Torch").Select(t => (Vector2)t.transform.position).ToArray();
+        Assert.Equal(15, torches.Length);
+        Assert.All(torches, t => Assert.True(t.x % 1 is 0.5f or -0.5f && t.y % 1 is 0.5f or -0.5f && t.y > -20, $"{t}"));
+        Assert.All(torches, t => Assert.Equal(1, torches.Count(o => Vector2.Distance(o, t) <= 2)));
+    }
+
+    static GameObject Player => GameObject.FindGameObjectWithTag("Player");
+    static Vector3 Position(string name) => Find(name).transform.position;
+    static GameObject Find(string name) => Engine.Objects().First(g => g.name == name && g.activeInHierarchy);
+    static Enemy[] Enemies => Object.FindObjectsOfType<Enemy>();
+    static int Hp => (int)typeof(PlayerHP).GetField("hp", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Player.GetComponent<PlayerHP>());
+    static int Count(string output, string text) => output.Split('\n').Count(l => l.Trim() == text);
+    static string Ui(string output) => output.Split('\n').Last(l => l.StartsWith("ui:")).Trim();
+}
