@@ -14,7 +14,7 @@ using UnityEngine.UI;
 public static class Scenes
 {
     public const int GroundLayer = 8, EnemyLayer = 9;
-    public static readonly Vector3 PlayerStart = new(-7.5f, -3.5f, 0), ChestPosition = new(7.5f, -43.5f, 0), ExitPosition = new(-7.5f, 3.5f, 0);
+    public static readonly Vector3 PlayerStart = new(-7.5f, -3.5f, 0), ChestPosition = new(7.5f, -43.5f, 0), ExitPosition = new(7.5f, 3.5f, 0);
 
     static readonly AudioMixer mixer = new() { name = "Mixer" };
     static readonly Dictionary<string, (MonoBehaviour owner, Action click)> buttons = new();
@@ -248,7 +248,7 @@ public static class Scenes
         Add<Renderer>(chest);
         GameObject cutsceneCamera = Make("CutsceneCamera", new Vector3(0, ChestPosition.y + 3.5f, -10));
         Add<Camera>(cutsceneCamera);
-        GameObject exitSign = Make("ExitSign", ExitPosition + new Vector3(1, 0, 0));
+        GameObject exitSign = Make("ExitSign", ExitPosition - new Vector3(1, 0, 0));
         Add<Renderer>(exitSign);
         TreasureChest treasureChest = Add<TreasureChest>(chest, t =>
         {

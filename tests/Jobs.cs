@@ -36,7 +36,8 @@ public class Jobs
         Engine.quit = false;
         Console.SetOut(TextWriter.Null);
         Scenes.Start();
-        return Do(commands);
+        // Lets the smoothed axis of an earlier test come back to rest, as a player's hands would.
+        return Do(["wait 20", .. commands]);
     }
 
     /// <summary>Clicks Play, types the screen, loads the level drawn in rows (top row first), then runs the commands.</summary>
@@ -134,6 +135,106 @@ public class Jobs
         Assert.Equal(15, torches.Length);
         Assert.All(torches, t => Assert.True(t.x % 1 is 0.5f or -0.5f && t.y % 1 is 0.5f or -0.5f && t.y > -20, $"{t}"));
         Assert.All(torches, t => Assert.Equal(1, torches.Count(o => Vector2.Distance(o, t) <= 2)));
+    }
+
+    [Fact]
+    public void PlayerLandsWalksFacesJumpsAndDoubleJumpsOnce()
+    {
+        Play("1", Room(), "wait 30");
+        PlayerMovement movement = Player.GetComponent<PlayerMovement>();
+        Assert.True(movement.isOnGround);
+        Assert.Equal(-3.6f, Player.transform.position.y, 3);
+        Do("hold D 30");
+        Assert.True(Player.transform.position.x > -6.5f && Player.transform.localScale.x > 0);
+        Do("hold A 5");
+        Assert.True(Player.transform.localScale.x < 0);
+        string output = Do("hold W 3", "wait 10");
+        Assert.False(movement.isOnGround);
+        Assert.True(Player.transform.position.y > -3);
+        output += Do("wait 25", "hold W 3", "wait 35", "hold W 3");
+        Assert.Equal(2, Count(output, "sound jump"));
+        Assert.True(Player.transform.position.y > -1);
+    }
+
+    [Fact]
+    public void AttackHitsTheWalkerInFrontThatStoppedToFaceThePlayerUntilItDiesAndVanishes()
+    {
+        Play("1", Room("#.W|.............#"), "wait 60");
+        Enemy walker = Enemies.Single();
+        Assert.True(walker.speed == 0 && !walker.right);
+        string output = Do("hold A 2", "hold Space 1", "wait 30");
+        Assert.Equal(2, walker.hp);
+        output += Do("hold D 2", "wait 30", "hold Space 1", "wait 30");
+        Assert.Equal(1, walker.hp);
+        output += Do("hold Space 1", "wait 30");
+        Assert.True(walker.dead && walker.CompareTag("Untagged"));
+        Assert.Equal(3, Count(output, "sound attak"));
+        Assert.Equal(1, Count(output, "sound enemy_kill"));
+        Do("wait 60");
+        Assert.True(walker == null);
+    }
+
+    [Fact]
+    public void LadderClimbsScrollsTheCameraAScreenUpAndWakesOnlyVisibleEnemies()
+    {
+        string[] rows = ["##################", .. Enumerable.Repeat("#H...............#", 7), "#H.......W.......#", "#H################",
+            .. Enumerable.Repeat("#H...............#", 8), "#H........W......#", "##################"];
+        Play("1", rows, "wait 10");
+        Enemy below = Enemies.Single(e => e.transform.position.y < 0), above = Enemies.Single(e => e != below);
+        Assert.True(below.canMove && !above.canMove);
+        Do("hold W 150");
+        Ladder ladder = Player.GetComponent<Ladder>();
+        Assert.Equal((true, false, false), (ladder.cameraMoving, below.canMove, above.canMove));
+        Assert.InRange(Camera.main.transform.position.y, 0.1f, 9.9f);
+        Do("wait 150");
+        Assert.False(ladder.cameraMoving);
+        Assert.Equal(10, Camera.main.transform.position.y);
+        Assert.True(above.canMove && !below.canMove);
+        Assert.InRange(Player.transform.position.y, 5, 15);
+    }
+
+    [Fact]
+    public void SpikesDrainHealthUntilLeftAndCoinsHealUpToSix()
+    {
+        string output = Play("1", Room("#.....oo.........#").Select((r, i) => i == 9 ? "#^^###############" : r).ToArray(), "wait 50", "look");
+        Assert.Equal(4, Hp);
+        Assert.Equal("ui: Heart1 Heart2 EmptyHeart3", Ui(output));
+        Do("hold D 45");
+        int left = Hp;
+        Assert.InRange(left, 2, 4);
+        Do("wait 60");
+        Assert.Equal(left, Hp);
+        output = Do("hold D 80", "look");
+        Assert.Equal(2, Count(output, "sound coin"));
+        Assert.Equal(6, Hp);
+        Assert.Equal("ui: Heart1 Heart2 Heart3", Ui(output));
+    }
+
+    [Fact]
+    public void LavaBouncesThePlayerAndDrainsItToTheDeathScreen()
+    {
+        string output = Play("1", Room().Select((r, i) => i == 9 ? "#~~###############" : r).ToArray(), "wait 20");
+        Assert.True(Player.transform.position.y > -3.2f);
+        output += Do("wait 600", "look");
+        Assert.Equal(0, Hp);
+        Assert.Equal("ui: EmptyHeart1 EmptyHeart2 EmptyHeart3 DeathScreen", Ui(output));
+        Assert.Equal(1, Count(output, "sound you_died"));
+        Assert.False(Player.GetComponent<PlayerMovement>().enabled);
+    }
+
+    [Fact]
+    public void WalkersPatrolBetweenAGroundWallAndABlocker()
+    {
+        Play("1", Room("#....|....W..#...#"));
+        Enemy walker = Enemies.Single();
+        var xs = new List<float>();
+        for (int i = 0; i < 40; i++)
+        {
+            Do("wait 15");
+            xs.Add(walker.transform.position.x);
+        }
+        Assert.InRange(xs.Min(), -3, -2);
+        Assert.InRange(xs.Max(), 3, 4);
     }
 
     static GameObject Player => GameObject.FindGameObjectWithTag("Player");
