@@ -195,7 +195,7 @@ public static class Scenes
 
         GameObject trap = prefabs["SpikeTrap"] = Tile("SpikeTrap", "Untagged", true);
         GameObject rising = Make("RisingSpikes", new Vector3(0, -0.5f, 0), trap.transform, "Spikes");
-        Box(rising, false);
+        Box(rising, true);
         Add<Renderer>(rising);
         Add<SpikeTrap>(trap, s => { s.animator = Add<Animator>(trap); s.spikes = rising; });
 

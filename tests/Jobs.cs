@@ -237,6 +237,107 @@ public class Jobs
         Assert.InRange(xs.Max(), 3, 4);
     }
 
+    [Fact]
+    public void BatsFlyOnlyInOpenDirectionsAndFallWhenKilled()
+    {
+        Play("1", Room("#.#B.....###.....#", "#........#B#.....#", "#........###.....#", "#................#"), "wait 3");
+        Enemy open = Enemies.Single(e => e.transform.position.x < 0), walled = Enemies.Single(e => e != open);
+        Assert.Equal(new Vector2(0, 0), walled.direction);
+        Assert.True(open.direction.x >= 0 && open.direction != new Vector2(0, 0), $"{open.direction}");
+        Vector3 start = walled.transform.position;
+        Do("wait 30");
+        Assert.Equal(start, walled.transform.position);
+        walled.hp = 0;
+        Do("wait 30");
+        Assert.True(walled.transform.position.y < start.y && !walled.GetComponent<Rigidbody2D>().isKinematic);
+        Do("wait 40");
+        Assert.True(walled == null);
+    }
+
+    [Fact]
+    public void ThrowersThrowToiletPaperThatSpinsLandsAndGoes()
+    {
+        string output = Play("1", Room("#.......T........#"));
+        GameObject paper = null;
+        for (int i = 0; i < 40 && paper == null; i++)
+        {
+            output += Do("wait 10");
+            paper = Engine.Objects().FirstOrDefault(g => g.name == "ToiletPaper(Clone)");
+        }
+        Assert.Contains("sound toiletpaper_throw", output);
+        float angle = paper.transform.eulerAngles.z;
+        Do("wait 3");
+        Assert.NotEqual(angle, paper.transform.eulerAngles.z);
+        Do("wait 240");
+        Assert.True(paper == null);
+    }
+
+    [Fact]
+    public void ArrowTrapsShootWhileVisibleAndArrowsHitThePlayer()
+    {
+        string[] rows = ["##################", "#........>.......#", .. Enumerable.Repeat("#................#", 8), .. Room("#>...............#", "#.........<......#")];
+        string output = Play("1", rows, "wait 120");
+        Assert.Equal(2, Count(output, "sound arrow_shot"));
+        output += Do("wait 100");
+        Assert.Equal(5, Hp);
+        Assert.Equal(1, Count(output, "sound hurt"));
+    }
+
+    [Fact]
+    public void FlamethrowersFireInBurstsAimedAtThePlayerWithOneSoundABurst()
+    {
+        string output = Play("1", Room("#.......F........#"), "wait 470");
+        Assert.DoesNotContain("sound fire", output);
+        output += Do("wait 60");
+        GameObject fire = Find("Flamethrower(Clone)").transform.GetChild(1).gameObject;
+        Assert.True(fire.activeSelf);
+        Assert.InRange(Find("Flamethrower(Clone)").transform.eulerAngles.z, 45, 135);
+        output += Do("wait 180");
+        Assert.False(fire.activeSelf);
+        output += Do("wait 300");
+        Assert.Equal(2, Count(output, "sound fire"));
+    }
+
+    [Fact]
+    public void SpikeTrapsRiseOnEntryAndSinkAndHideOnExit()
+    {
+        Play("1", Room("#..._............#"), "hold D 50");
+        GameObject spikes = Find("RisingSpikes");
+        Assert.True(spikes.activeSelf);
+        Assert.True(spikes.transform.position.y > -4);
+        Do("hold D 50", "wait 60");
+        Assert.False(spikes.activeSelf);
+        Assert.Equal(-4, spikes.transform.position.y, 1);
+    }
+
+    [Fact]
+    public void SignsShowTheirImageWhileThePlayerIsInside()
+    {
+        Play("1", Room("#...?............#"), "hold D 50");
+        Assert.Contains(Engine.Objects(), g => g.name == "SignImage" && g.activeSelf);
+        Do("hold D 50");
+        Assert.DoesNotContain(Engine.Objects(), g => g.name == "SignImage" && g.activeSelf);
+    }
+
+    [Fact]
+    public void ChestOpensThePuzzleRaisesTheLavaAndTheExitLeadsToTheSuccessPanel()
+    {
+        string[] rows = ["##################", .. Enumerable.Range(1, 48).Select(i => i % 10 == 9 ? "################H#" : "#...............H#"), "##################"];
+        string output = Play("5", rows, "hold D 300", "hold S 1200", "wait 90");
+        Assert.Contains("sound treasurechest_open", output);
+        Assert.False(Player.GetComponent<PlayerMovement>().enabled);
+        output = Do("look", "click Puzzle", "wait 500");
+        Assert.Contains("ChestPanel", Ui(output));
+        Assert.Contains("sound explosion", output);
+        Assert.Equal(2, PlayerPrefs.GetInt("isSuccess"));
+        float lava = Position("RisingLava").y;
+        Do("hold W 60");
+        Assert.True(Position("RisingLava").y > lava);
+        output = Do("hold W 1440", "look");
+        Assert.Contains("scene 0", output);
+        Assert.StartsWith("ui: Success", Ui(output));
+    }
+
     static GameObject Player => GameObject.FindGameObjectWithTag("Player");
     static Vector3 Position(string name) => Find(name).transform.position;
     static GameObject Find(string name) => Engine.Objects().First(g => g.name == name && g.activeInHierarchy);
