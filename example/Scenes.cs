@@ -17,7 +17,7 @@ public static class Scenes
     public static readonly Vector3 PlayerStart = new(-7.5f, -3.5f, 0), ChestPosition = new(7.5f, -43.5f, 0), ExitPosition = new(7.5f, 3.5f, 0);
 
     static readonly AudioMixer mixer = new() { name = "Mixer" };
-    static readonly Dictionary<string, (MonoBehaviour owner, Action click)> buttons = new();
+    static readonly Dictionary<string, (Func<bool> shown, Action click)> buttons = new();
     static InputField inputField;
     static Slider slider;
 
@@ -97,7 +97,7 @@ public static class Scenes
         buttons.Clear();
         foreach (var (name, click) in clicks)
         {
-            buttons[name] = (menu, () => { menu.PlaySoundOnClick(); click(menu); });
+            buttons[name] = (() => menu, () => { menu.PlaySoundOnClick(); click(menu); });
         }
         return menu;
     }
@@ -281,7 +281,9 @@ public static class Scenes
         });
 
         Buttons(("Load", m => loadImage.OpenFileExplorer()), ("Puzzle", m => treasureChest.Puzzle()), ("Menu", m => m.LoadSceneByIndex(0)), ("Exit", m => m.Exit()));
-        buttons["Load"] = (loadImage, buttons["Load"].click);
+        // Load sits with the level object, which removes itself; Puzzle sits on the chest's panel.
+        buttons["Load"] = (() => loadImage, buttons["Load"].click);
+        buttons["Puzzle"] = (() => chestPanel.triggers.LastOrDefault() == "Show", buttons["Puzzle"].click);
     }
 
     static readonly Dictionary<string, KeyCode> keys = new()
@@ -307,7 +309,7 @@ public static class Scenes
             case "wait":
                 Frames(int.Parse(rest));
                 break;
-            case "click" when buttons.TryGetValue(rest, out var button) && button.owner && button.owner.gameObject.activeInHierarchy:
+            case "click" when buttons.TryGetValue(rest, out var button) && button.shown():
                 try
                 {
                     button.click();
