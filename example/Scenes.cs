@@ -13,8 +13,8 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    public const int GroundLayer = 8, EnemyLayer = 9;
-    public static readonly Vector3 PlayerStart = new(-7.5f, -3.5f, 0), ChestPosition = new(7.5f, -43.5f, 0), ExitPosition = new(7.5f, 3.5f, 0);
+    const int GroundLayer = 8, EnemyLayer = 9;
+    static readonly Vector3 PlayerStart = new(-7.5f, -3.5f, 0), ChestPosition = new(7.5f, -43.5f, 0), ExitPosition = new(7.5f, 3.5f, 0);
 
     static readonly AudioMixer mixer = new() { name = "Mixer" };
     static readonly Dictionary<string, (Func<bool> shown, Action click)> buttons = new();
@@ -31,12 +31,12 @@ public static class Scenes
     };
 
     /// <summary>What look draws for an object, by name; later characters are drawn over earlier ones.</summary>
-    const string Drawn = "i#H~^_o?!<>-%*FWBTCXEP";
+    const string Drawn = "i#H~^_o?!<>-%*FWBTCXE~P";
     static readonly string[] DrawnNames =
     {
         "Torch", "Ground", "Ladder", "Lava", "Spikes", "SpikeTrap", "Coin", "Sign", "SignImage", "ArrowDispenserLeft",
         "ArrowDispenserRight", "Arrow", "ToiletPaper", "Fire", "Flamethrower", "Walker", "Bat", "Thrower",
-        "TreasureChest", "ExitSign", "Exit", "Player",
+        "TreasureChest", "ExitSign", "Exit", "RisingLava", "Player",
     };
 
     /// <summary>Registers the scenes by build index and loads scene 0, as the build settings do.</summary>
@@ -91,13 +91,15 @@ public static class Scenes
         return camera;
     }
 
-    static MainMenu Buttons(params (string name, Action<MainMenu> click)[] clicks)
+    /// <summary>The scene's buttons: each plays the click sound, then does its part; a button shows
+    /// while its menu is there, unless it says otherwise.</summary>
+    static MainMenu Buttons(params (string name, Func<bool> shown, Action<MainMenu> click)[] clicks)
     {
         MainMenu menu = Add<MainMenu>(Make("Menu", default));
         buttons.Clear();
-        foreach (var (name, click) in clicks)
+        foreach (var (name, shown, click) in clicks)
         {
-            buttons[name] = (() => menu, () => { menu.PlaySoundOnClick(); click(menu); });
+            buttons[name] = (shown ?? (() => menu), () => { menu.PlaySoundOnClick(); click(menu); });
         }
         return menu;
     }
@@ -110,7 +112,7 @@ public static class Scenes
         RawImage toggle = Add<RawImage>(Panel("Fullscreen", canvas));
         slider = Add<Slider>(Panel("Volume", canvas));
         camera.GetComponent<AudioManager>().slider = slider;
-        MainMenu menu = Buttons(("Play", m => m.LoadSceneByIndex(1)), ("Fullscreen", m => m.ToggleFullscreen()), ("Exit", m => m.Exit()));
+        MainMenu menu = Buttons(("Play", null, m => m.LoadSceneByIndex(1)), ("Fullscreen", null, m => m.ToggleFullscreen()), ("Exit", null, m => m.Exit()));
         (menu.main, menu.success, menu.nosuccess, menu.fullscreenToggle) = (main, success, nosuccess, toggle);
         (menu.on, menu.off) = (new Texture2D(1, 1, TextureFormat.RGB24, false) { name = "on" }, new Texture2D(1, 1, TextureFormat.RGB24, false) { name = "off" });
     }
@@ -280,10 +282,9 @@ public static class Scenes
             g.colorMappings = Palette.Select(p => new ColorToPrefab { color = new Color(p.r / 255f, p.g / 255f, p.b / 255f), prefab = prefabs[p.prefab] }).ToArray();
         });
 
-        Buttons(("Load", m => loadImage.OpenFileExplorer()), ("Puzzle", m => treasureChest.Puzzle()), ("Menu", m => m.LoadSceneByIndex(0)), ("Exit", m => m.Exit()));
         // Load sits with the level object, which removes itself; Puzzle sits on the chest's panel.
-        buttons["Load"] = (() => loadImage, buttons["Load"].click);
-        buttons["Puzzle"] = (() => chestPanel.triggers.LastOrDefault() == "Show", buttons["Puzzle"].click);
+        Buttons(("Load", () => loadImage, m => loadImage.OpenFileExplorer()), ("Puzzle", () => chestPanel.triggers.LastOrDefault() == "Show", m => treasureChest.Puzzle()),
+            ("Menu", null, m => m.LoadSceneByIndex(0)), ("Exit", null, m => m.Exit()));
     }
 
     static readonly Dictionary<string, KeyCode> keys = new()
@@ -349,14 +350,7 @@ public static class Scenes
     static void Look()
     {
         Camera camera = Camera.main ?? Engine.Components<Camera>().FirstOrDefault(c => c.enabled);
-        var grid = new char[10, 18];
-        for (int row = 0; row < 10; row++)
-        {
-            for (int column = 0; column < 18; column++)
-            {
-                grid[row, column] = '.';
-            }
-        }
+        char[][] grid = Enumerable.Range(0, 10).Select(row => new string('.', 18).ToCharArray()).ToArray();
         Vector3 view = camera.transform.position;
         var drawn = Engine.Components<Renderer>().Select(r => (r, kind: Array.IndexOf(DrawnNames, r.name.Replace("(Clone)", "")))).Where(d => d.kind >= 0);
         foreach (var (renderer, kind) in drawn.OrderBy(d => d.kind))
@@ -367,14 +361,11 @@ public static class Scenes
                 for (int column = 0; column < 18; column++)
                 {
                     float x = MathF.Round(view.x) - 8.5f + column, y = MathF.Round(view.y) + 4.5f - row;
-                    if (Math.Abs(x - p.x) < Math.Abs(s.x) / 2 && Math.Abs(y - p.y) < Math.Abs(s.y) / 2) grid[row, column] = Drawn[kind];
+                    if (Math.Abs(x - p.x) < Math.Abs(s.x) / 2 && Math.Abs(y - p.y) < Math.Abs(s.y) / 2) grid[row][column] = Drawn[kind];
                 }
             }
         }
-        for (int row = 0; row < 10; row++)
-        {
-            Console.WriteLine(new string(Enumerable.Range(0, 18).Select(column => grid[row, column]).ToArray()));
-        }
+        Array.ForEach(grid, row => Console.WriteLine(new string(row)));
         IEnumerable<string> ui = Engine.Objects().Where(g => g.name == "Canvas" && g.activeInHierarchy).SelectMany(c => Enumerable.Range(0, c.transform.childCount).Select(c.transform.GetChild))
                 .Where(t => t.gameObject.activeInHierarchy && (t.GetComponent<Animator>() == null || t.GetComponent<Animator>().triggers.LastOrDefault() == "Show"))
                 .Select(t => t.GetComponent<RawImage>() is RawImage image ? $"{t.name}({image.texture?.name})" : t.GetComponent<Slider>() is Slider s ? $"{t.name}({s.value})" : t.name);

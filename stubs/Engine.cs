@@ -130,7 +130,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends a message to every MonoBehaviour on the object, disabled ones too.</summary>
-        public static void Send(GameObject target, string method, params object[] args)
+        internal static void Send(GameObject target, string method, params object[] args)
         {
             foreach (MonoBehaviour b in target.components.OfType<MonoBehaviour>().ToList())
             {
