@@ -43,7 +43,7 @@ namespace UnityEngine
         internal virtual Vector2 extent => default;
 
         /// <summary>The nearest Rigidbody2D on this object or a parent.</summary>
-        public Rigidbody2D attachedRigidbody
+        internal Rigidbody2D attachedRigidbody
         {
             get
             {
