@@ -25,6 +25,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> roots = new();
         internal static readonly List<Object> doomed = new();
         static readonly List<Routine> routines = new();
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new();
         static int frame;
         static double clock, fixedClock;
         public static bool quit;
@@ -37,17 +38,9 @@ namespace UnityEngine
         }
 
         /// <summary>Every object of the scene, children after their parent.</summary>
-        public static List<GameObject> Objects()
-        {
-            var all = new List<GameObject>();
-            void Add(GameObject g)
-            {
-                all.Add(g);
-                g.transform.children.ForEach(c => Add(c.gameObject));
-            }
-            roots.ToList().ForEach(Add);
-            return all;
-        }
+        public static List<GameObject> Objects() => roots.SelectMany(Tree).ToList();
+
+        static IEnumerable<GameObject> Tree(GameObject g) => g.transform.children.SelectMany(c => Tree(c.gameObject)).Prepend(g);
 
         public static IEnumerable<T> Components<T>() => Objects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
 
@@ -115,12 +108,10 @@ namespace UnityEngine
             if (o is GameObject g)
             {
                 if (g.transform.parent == null) roots.Remove(g); else g.transform.parent.children.Remove(g.transform);
-                void Mark(GameObject x)
+                foreach (GameObject x in Tree(g))
                 {
                     x.destroyed = true;
-                    x.transform.children.ForEach(c => Mark(c.gameObject));
                 }
-                Mark(g);
             }
             else if (o is Component c)
             {
@@ -141,7 +132,11 @@ namespace UnityEngine
         /// <summary>Calls a method by name, private ones too; what it throws is printed, as Unity's console logs it.</summary>
         internal static void Call(object target, string method, params object[] args)
         {
-            MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            (Type, string) key = (target.GetType(), method);
+            if (!methods.TryGetValue(key, out MethodInfo m))
+            {
+                methods[key] = m = key.Item1.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            }
             if (m == null || m.GetParameters().Length != args.Length) return;
             try
             {

@@ -118,7 +118,7 @@ namespace UnityEngine
         static List<Collider2D> Colliders(int layerMask = -1) => Engine.Components<Collider2D>().Where(c => c.enabled && (layerMask >> c.gameObject.layer & 1) != 0).ToList();
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) =>
-            new() { collider = Colliders(layerMask).MinBy(c => c.box.Ray(origin, direction, distance)) is Collider2D c && c.box.Ray(origin, direction, distance) < float.PositiveInfinity ? c : null };
+            new() { collider = Colliders(layerMask).Select(c => (c, at: c.box.Ray(origin, direction, distance))).Where(h => h.at < float.PositiveInfinity).OrderBy(h => h.at).FirstOrDefault().c };
 
         /// <summary>The angle is left out: boxes stay aligned to the axes.</summary>
         public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask) =>
