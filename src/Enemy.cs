@@ -75,6 +75,11 @@ public class Enemy : MonoBehaviour
             dead = true;
             canMove = false;
             speed = 0f;
+            // A bat's ConstantMove keeps the last speed it was given, so it is stopped here too.
+            if (batMovement)
+            {
+                constantMove.speed = 0f;
+            }
             // Untagging the body and its first child stops them counting as enemies to other
             // checks.
             transform.tag = "Untagged";

@@ -78,10 +78,10 @@ public class Flamethrower : MonoBehaviour
         {
             // speed is halved when idle and doubled when firing, so turning is half as fast while
             // resting; the starting value is the firing speed.
-            yield return new WaitForSeconds(3f);
+            yield return new WaitForSeconds(5f);
             isShootTime = false;
             speed /= 2;
-            yield return new WaitForSeconds(5f);
+            yield return new WaitForSeconds(3f);
             isShootTime = true;
             speed *= 2;
         }

@@ -13,6 +13,9 @@ public class LevelGenerator : MonoBehaviour
     public void GenerateLevel(Texture2D texture2D)
     {
         map = texture2D;
+        // The screen is read first, so non-numeric text makes int.Parse throw before any tile
+        // spawns.
+        int screen = int.Parse(loadImage.inputField.text);
         for (int x = 0; x < map.width; x++)
         {
             for (int y = 0; y < map.height; y++)
@@ -22,8 +25,8 @@ public class LevelGenerator : MonoBehaviour
         }
 
         // Centres the 18x10 grid on the camera and offsets it by 10 units per screen below the
-        // number typed in; non-numeric text makes int.Parse throw.
-        parent.Translate(-8.5f, -4.5f - 10 * (int.Parse(loadImage.inputField.text) - 1), 0);
+        // number typed in.
+        parent.Translate(-8.5f, -4.5f - 10 * (screen - 1), 0);
         loadImage.player.SetActive(true);
         Destroy(gameObject);
     }

@@ -22,8 +22,12 @@ public class LoadImage : MonoBehaviour
     public void OpenFileExplorer()
     {
         // The chosen path is read right after the dialog returns, so this relies on OpenExplorer
-        // blocking until a file is picked.
+        // blocking until a file is picked; a cancelled dialog leaves no path and loads nothing.
         fileExplorer.OpenExplorer("", false, "Open a png File", "png", "png files (*.png) | *.png");
+        if (string.IsNullOrEmpty(fileExplorer.fileName))
+        {
+            return;
+        }
 
         Texture2D texture2D = loadImage(new Vector2(18, 10), fileExplorer.fileName);
         levelGenerator.GenerateLevel(texture2D);

@@ -14,6 +14,7 @@ public class PlayerHP : MonoBehaviour
     private Ladder ladder;
     private Animator playerAnimator;
     private AudioManager audioManager;
+    private int hazardLoops;
     public bool isHurt;
     public bool isDead;
     public bool canBeHurt = true;
@@ -168,13 +169,14 @@ public class PlayerHP : MonoBehaviour
 
     /// <summary>
     /// Deals 1 damage every 0.5 s while the player stays in a hazard, so full health of 6 is gone
-    /// in about 3 s.
+    /// in about 3 s. Entering a hazard again ends the loop of the last entry, so only one runs.
     /// </summary>
     private IEnumerator AllHpDamage(bool jump)
     {
+        int loop = ++hazardLoops;
         while (hp > 0)
         {
-            if (!isHurt)
+            if (!isHurt || loop != hazardLoops)
                 yield break;
 
             StartCoroutine(Damage(1, jump));

@@ -124,6 +124,9 @@ public class Jobs
         output = Play("x", Room());
         Assert.Contains("error: FormatException", output);
         Assert.Null(Player);
+        Assert.DoesNotContain(Engine.Objects(), g => g.transform.parent?.name == "Tiles");
+        Do("type 1", "click Load", Png(Room()), "wait 2");
+        Assert.True(Player.activeSelf);
     }
 
     [Fact]
@@ -208,6 +211,12 @@ public class Jobs
         Assert.Equal(2, Count(output, "sound coin"));
         Assert.Equal(6, Hp);
         Assert.Equal("ui: Heart1 Heart2 Heart3", Ui(output));
+
+        // Hops under a low ceiling land back on the spikes within a tick; standing still after them costs 2 a second.
+        Play("1", ["##################", .. Enumerable.Repeat("#................#", 6), "##...............#", "#................#", "#^################"], "hold W 150");
+        int hopped = Hp;
+        Do("wait 60");
+        Assert.InRange(hopped - Hp, 1, 2);
     }
 
     [Fact]
@@ -292,9 +301,11 @@ public class Jobs
         GameObject fire = Find("Flamethrower(Clone)").transform.GetChild(1).gameObject;
         Assert.True(fire.activeSelf);
         Assert.InRange(Find("Flamethrower(Clone)").transform.eulerAngles.z, 45, 135);
-        output += Do("wait 180");
+        output += Do("wait 220");
+        Assert.True(fire.activeSelf);
+        output += Do("wait 60");
         Assert.False(fire.activeSelf);
-        output += Do("wait 300");
+        output += Do("wait 180");
         Assert.Equal(2, Count(output, "sound fire"));
     }
 
