@@ -212,7 +212,7 @@ public class Jobs
         Assert.Equal(6, Hp);
         Assert.Equal("ui: Heart1 Heart2 Heart3", Ui(output));
 
-        // Hops under a low ceiling land back on the spikes within a tick; standing still after them costs 2 a second.
+        // Hops under a low ceiling land back on the spikes within a tick; standing still after them costs at most 2 a second.
         Play("1", ["##################", .. Enumerable.Repeat("#................#", 6), "##...............#", "#................#", "#^################"], "hold W 150");
         int hopped = Hp;
         Do("wait 60");
