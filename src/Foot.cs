@@ -3,7 +3,7 @@ using UnityEngine;
 public class Foot : MonoBehaviour
 {
     public GameObject player;
-    public new Animator animator;
+    public Animator animator;
     private PlayerMovement playerMovement;
 
     private void Start()
