@@ -40,7 +40,7 @@ public class MainMenu : MonoBehaviour
         // Only the menu scene has main set; other scenes using this script skip the UI work.
         if (main != null)
         {
-            fullscreenToggle.GetComponent<RawImage>().texture = isFullscreen ? on : off;
+            fullscreenToggle.texture = isFullscreen ? on : off;
         }
     }
 
