@@ -9,6 +9,6 @@ public class MoveToObject : MonoBehaviour
 
     private void Update()
     {
-        transform.position = obj.transform.position;
+        transform.position = obj.position;
     }
 }

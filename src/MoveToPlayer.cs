@@ -14,6 +14,6 @@ public class MoveToPlayer : MonoBehaviour
 
     private void Update()
     {
-        transform.position = player.transform.position;
+        transform.position = player.position;
     }
 }

@@ -15,13 +15,12 @@ public class MoveTorches : MonoBehaviour
         {
             for (int i = 0; i < torchArray.Length; i++)
             {
-                if (torch.gameObject != torchArray[i].gameObject && Vector2.Distance(torch.transform.position, torchArray[i].transform.position) <= 2)
+                if (torch != torchArray[i] && Vector2.Distance(torch.transform.position, torchArray[i].transform.position) <= 2)
                 {
                     torchArray[i].GetComponent<MoveTorches>().Move();
                 }
             }
         }
-        torchArray = null;
     }
 
     private void OnCollisionStay2D(Collision2D collision)
