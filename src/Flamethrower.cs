@@ -87,14 +87,12 @@ public class Flamethrower : MonoBehaviour
         }
     }
 
-    private void Rotate(Vector3 v, Vector3 position)
+    private void Rotate(Vector3 target, Vector3 position)
     {
-        Vector3 lookindir = v - position;
-        Vector3 rotation = transform.eulerAngles;
+        Vector3 lookDirection = target - position;
         // Angle from local up toward the target, e.g. a target directly to the right gives -90
         // degrees.
-        rotation.z = Mathf.Atan2(-lookindir.x, lookindir.y) * Mathf.Rad2Deg;
-        Quaternion targetRotation = Quaternion.Euler(0f, 0f, rotation.z);
+        Quaternion targetRotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(-lookDirection.x, lookDirection.y) * Mathf.Rad2Deg);
 
         // Unclamped lerp: if speed*deltaTime goes above 1 the rotation overshoots.
         transform.rotation = Quaternion.LerpUnclamped(transform.rotation, targetRotation, speed * Time.deltaTime);
